@@ -662,7 +662,7 @@ public class MainController : MonoBehaviour {
         // Reload rebuilds the current selection from scratch through the same loader used for the
         // first placement, and the loop timer starts again from 0.
         Top_Reset.onClick.Add(() => {
-            if (Obj_Instance != null)
+            if (Obj_Instance != null && MODEL_TYPE == 0)
             {
                 Destroy(Obj_Instance);
             }
@@ -1538,7 +1538,7 @@ public class MainController : MonoBehaviour {
                     GButton Btn = Model_List.GetChildAt(1).asButton;
                     Btn.FireClick(true);
                     Btn.onClick.Call();
-                    Top.TweenMoveY(Screen.height + Top.height, 0.3f);
+                    Top.TweenMoveY(Screen.height - Top.height, 0.3f);
                     IsShowModel = true;
                     IsSelectIn = false;
                 }

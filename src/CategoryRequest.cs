@@ -13,14 +13,9 @@ public class CategoryRequest
     /// </summary>
     public IEnumerator GetRequestData(Action<List<Category>, string> callback, bool showHuman)
     {
-        WWW www = new WWW(AppConfig.ServerUrl + "categories?human=" + (showHuman ? 1 : 0));
-        yield return www;
-        if (!string.IsNullOrEmpty(www.error))
+        return ModelRequest.Get("categories?human=" + (showHuman ? 1 : 0), text =>
         {
-            Debug.Log("categories: " + www.error);
-            yield break;
-        }
-        CategoryData data = JsonUtility.FromJson<CategoryData>(www.text);
-        callback(new List<Category>(data.data.collections), www.text);
+            callback(new List<Category>(JsonUtility.FromJson<CategoryData>(text).data.collections), text);
+        });
     }
 }

@@ -13,26 +13,29 @@ public class ModelRequest
     /// </summary>
     public IEnumerator GetRequestData(Action<List<Model>, string> callback, string categoryId, string recent)
     {
-        WWW www = new WWW(AppConfig.ServerUrl + "models?category=" + WWW.EscapeURL(categoryId) + "&recent=" + WWW.EscapeURL(recent));
-        yield return www;
-        if (!string.IsNullOrEmpty(www.error))
+        return Get("models?category=" + WWW.EscapeURL(categoryId) + "&recent=" + WWW.EscapeURL(recent), text =>
         {
-            Debug.Log("models: " + www.error);
-            yield break;
-        }
-        ModelData data = JsonUtility.FromJson<ModelData>(www.text);
-        callback(new List<Model>(data.data.collections), www.text);
+            callback(new List<Model>(JsonUtility.FromJson<ModelData>(text).data.collections), text);
+        });
     }
 
     public IEnumerator GetModelFromID(Action<Model> callback, int id)
     {
-        WWW www = new WWW(AppConfig.ServerUrl + "model?id=" + id);
+        return Get("model?id=" + id, text => callback(JsonUtility.FromJson<ModelData>(text).data.collections[0]));
+    }
+
+    /// <summary>
+    /// Fetches a path of the content server and hands the answer to done; a failure is logged.
+    /// </summary>
+    public static IEnumerator Get(string path, Action<string> done)
+    {
+        WWW www = new WWW(AppConfig.ServerUrl + path);
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
-            Debug.Log("model " + id + ": " + www.error);
+            Debug.Log(path + ": " + www.error);
             yield break;
         }
-        callback(JsonUtility.FromJson<ModelData>(www.text).data.collections[0]);
+        done(www.text);
     }
 }

@@ -42,7 +42,6 @@ public class DownloaderHelper : MonoBehaviour
                 yield break;
             }
         }
-        bar.visible = false;
         Debug.Log("load model " + model.id + " of item " + index);
         AssetBundle bundle = AssetBundle.LoadFromFile(file);
         GameObject obj = Instantiate(bundle.LoadAllAssets<GameObject>()[0]);

@@ -41,7 +41,6 @@ public class UnZipTool : MonoBehaviour
                 yield break;
             }
         }
-        bar.visible = false;
         Debug.Log("load clip " + model.id + " of item " + index);
         VideoManagerAPI player = Plex_Obj.GetComponent<VideoManagerAPI>();
         int frames = player.Decompression(folder);

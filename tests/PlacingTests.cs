@@ -47,7 +47,6 @@ public class PlacingTests
         Assert.Equal("小猫", MainController.TipTextField_name.text);
         Assert.Equal(1, MainController.showTips.playTimes);
         GProgressBar bar = h.Models.GetChildAt(1).asCom.GetChild("Loading").asProgress;
-        Assert.False(bar.visible);
         Assert.Equal(100, bar.value);
         Assert.NotNull(cat.GetComponent<Move>());
         h.Step(3.05f);

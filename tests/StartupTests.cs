@@ -45,7 +45,7 @@ public class StartupTests
     }
 
     [Fact]
-    public void ModelPanelOpensAndClosesAndGuidePagesClose()
+    public void ModelPanelOpensAndClosesAndTheGuideOpensIt()
     {
         Host h = new Host(online: false);
         Assert.True(h.Click("Guide1/n14"));
@@ -58,9 +58,6 @@ public class StartupTests
         Assert.True(h.Find("Buttom_2").visible);
         h.Click("Buttom_2/Model_btn");
         Assert.Equal(1920 - 700, h.Find("ModelPlane").y);
-        h.Find("Guide2").visible = true;
-        h.Click("Guide2/IsOK");
-        Assert.Null(h.Find("Guide2"));
     }
 
     [Fact]

@@ -922,6 +922,8 @@ public class MainController : MonoBehaviour {
                             }, 1.4f));
                             break;
                         case "FileFailed":
+                            javaobj.Call("stopLoading");
+                            BlankAll_btn.visible = false;
                             IsRecord = false;
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
@@ -951,6 +953,8 @@ public class MainController : MonoBehaviour {
                             }
                             break;
                         case "FailedToStart":
+                            javaobj.Call("stopLoading");
+                            BlankAll_btn.visible = false;
                             IsRecord = false;
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
@@ -978,6 +982,8 @@ public class MainController : MonoBehaviour {
                             }
                             break;
                         default:
+                            javaobj.Call("stopLoading");
+                            BlankAll_btn.visible = false;
                             IsRecord = false;
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
@@ -1155,6 +1161,9 @@ public class MainController : MonoBehaviour {
                             }, 1.3f));
                             break;
                         case "FileFailed":
+                            javaobj.Call("stopLoading");
+                            BlankAll_btn.visible = false;
+                            Rec_btn.touchable = true;
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
@@ -1183,6 +1192,9 @@ public class MainController : MonoBehaviour {
                             }
                             break;
                         case "FailedToStart":
+                            javaobj.Call("stopLoading");
+                            BlankAll_btn.visible = false;
+                            Rec_btn.touchable = true;
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
@@ -1209,6 +1221,9 @@ public class MainController : MonoBehaviour {
                             }
                             break;
                         default:
+                            javaobj.Call("stopLoading");
+                            BlankAll_btn.visible = false;
+                            Rec_btn.touchable = true;
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {

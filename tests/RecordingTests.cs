@@ -120,6 +120,25 @@ public class RecordingTests
     }
 
     [Fact]
+    public void AFailedLastSegmentAtFinishOrAtTheLimitReleasesTheScreen()
+    {
+        Host h = Placed();
+        string data = Application.persistentDataPath;
+        Application.persistentDataPath = data + "/missing";
+        h.Click("Buttom_2/Rec_btn");
+        h.Step(4.5f);
+        Assert.True(h.Click("FinishRecord"));
+        Assert.Equal(new[] { "startLoading", "stopLoading" }, h.Calls);
+        Assert.False(h.Find("BlankAll").visible);
+        h.Click("Buttom_2/Rec_btn");
+        h.Step(20.5f);
+        Assert.Equal(new[] { "startLoading", "stopLoading", "startLoading", "stopLoading" }, h.Calls);
+        Assert.False(h.Find("BlankAll").visible);
+        Assert.Equal(0, Bar(h).value);
+        Assert.True(h.Click("Buttom_2/Rec_btn"));
+    }
+
+    [Fact]
     public void DropAndCancelAskTheActivityWhichThenDropsOrDiscards()
     {
         Host h = Placed();

@@ -60,8 +60,8 @@ public class MainController : MonoBehaviour {
     public static GTextField TipTextField_description;
 
     private bool IsStartTimer = false;
-    private bool Ani_Isplay = false;
-    private bool Music_Isplay = false;
+    private bool Ani_IsPaused = false;
+    private bool Music_IsMuted = false;
     private bool IsSelect = false;
     private bool IsCountTime = false;
     private bool IsFlashLight = false;
@@ -671,17 +671,17 @@ public class MainController : MonoBehaviour {
            
             switch (MODEL_TYPE) {
                 case 0:
-                    DownloaderHelper.inst.LoadBundle(model_select, callprogress, iconbar, callset, ModelIndexID, Music_Isplay);
+                    DownloaderHelper.inst.LoadBundle(model_select, callprogress, iconbar, callset, ModelIndexID, Music_IsMuted);
                     break;
                 case 1:
-                    UnZipTool.inst.LoadPersonZip(model_select, callprogress, iconbar, callset, ModelIndexID,Music_Isplay,Plex_Obj);
+                    UnZipTool.inst.LoadPersonZip(model_select, callprogress, iconbar, callset, ModelIndexID,Music_IsMuted,Plex_Obj);
                     break;
             }
             
         });
-        // Ani_Isplay is true while the animation is paused. Pressing toggles the speed between 0
-        // and 1 on an Animation or, failing that, an Animator found on the object or its first
-        // child. It also pauses or plays its audio and the loop timer together.
+        // Pressing toggles the speed between 0 and 1 on an Animation or, failing that, an
+        // Animator found on the object or its first child. It also pauses or plays its audio and
+        // the loop timer together.
         Top_Stop_Ani.onClick.Set(() => {
             AudioSource music = Obj_Instance != null ? Obj_Instance.GetComponent<AudioSource>() : null;
             int SettingParameters = 0;
@@ -700,7 +700,7 @@ public class MainController : MonoBehaviour {
                         {
                             animator = Obj_Instance.transform.GetChild(0).GetComponent<Animator>();
                         }
-                        if (Ani_Isplay)
+                        if (Ani_IsPaused)
                         {
                             if (n_animation != null)
                             {
@@ -712,7 +712,7 @@ public class MainController : MonoBehaviour {
                             }
                             SettingParameters = 1;
                             Top_Stop_Ani.icon = "ui://neyb65a3ecqr5g";
-                            Ani_Isplay = false;
+                            Ani_IsPaused = false;
                             if (music != null)
                             {
                                 music.Play();
@@ -730,7 +730,7 @@ public class MainController : MonoBehaviour {
                                 animator.speed = 0;
                             }
                             Top_Stop_Ani.icon = "ui://neyb65a3ecqr5e";
-                            Ani_Isplay = true;
+                            Ani_IsPaused = true;
                             SettingParameters = 0;
                             if (music != null)
                             {
@@ -779,11 +779,11 @@ public class MainController : MonoBehaviour {
                         // Clip content plays through Plex_Obj instead of the instance, so the clip
                         // player and its audio are toggled there.
                         case 1:
-                        if (Ani_Isplay)
+                        if (Ani_IsPaused)
                         {
                             Plex_Obj.GetComponent<VideoManagerAPI>().Play(0, 30);
                             Top_Stop_Ani.icon = "ui://neyb65a3ecqr5g";
-                            Ani_Isplay = false;
+                            Ani_IsPaused = false;
                             Plex_Obj.GetComponent<AudioSource>().Play();
                             IsModelPlayTimer = true;
                         }
@@ -791,7 +791,7 @@ public class MainController : MonoBehaviour {
                         {
                             Plex_Obj.GetComponent<VideoManagerAPI>().Pause();
                             Top_Stop_Ani.icon = "ui://neyb65a3ecqr5e";
-                            Ani_Isplay = true;
+                            Ani_IsPaused = true;
                             Plex_Obj.GetComponent<AudioSource>().Pause();
                             IsModelPlayTimer = false;
                         }
@@ -799,13 +799,13 @@ public class MainController : MonoBehaviour {
                 }
             }
         });
-        // Music_Isplay is true while muted. Muting sets the volume to 0 instead of stopping, so
-        // playback position is kept and unmuting resumes in sync.
+        // Muting sets the volume to 0 instead of stopping, so playback position is kept and
+        // unmuting resumes in sync.
         Top_Stop_Music.onClick.Add(() => {
             if (Obj_Instance != null)
             {
                 AudioSource oldmusic = Obj_Instance.GetComponent<AudioSource>();
-                if (Music_Isplay)
+                if (Music_IsMuted)
                 {
                     if (MODEL_TYPE==1)
                     {
@@ -816,7 +816,7 @@ public class MainController : MonoBehaviour {
                     }
                     
                     Top_Stop_Music.icon = "ui://neyb65a3ecqr5d";
-                    Music_Isplay = false;
+                    Music_IsMuted = false;
                 }
                 else
                 {
@@ -830,7 +830,7 @@ public class MainController : MonoBehaviour {
                     }
                    
                     Top_Stop_Music.icon = "ui://neyb65a3ecqr5n";
-                    Music_Isplay = true;
+                    Music_IsMuted = true;
                 }
             }
         });
@@ -853,7 +853,7 @@ public class MainController : MonoBehaviour {
                 Obj_Instance = null;
             }
             Top_Stop_Ani.icon = "ui://neyb65a3ecqr5g";
-            Ani_Isplay = false;
+            Ani_IsPaused = false;
             Top.TweenMoveY(Screen.height + Top.height, 0.3f);
             Model_List.ClearSelection();
             ModelPlayBar.value = 0;
@@ -1617,7 +1617,7 @@ public class MainController : MonoBehaviour {
         if (Obj_Instance != null)
         {
             Top_Stop_Ani.icon = "ui://neyb65a3ecqr5g";
-            Ani_Isplay = false;
+            Ani_IsPaused = false;
         }
        
         GButton item = (GButton)context.data;
@@ -1648,7 +1648,7 @@ public class MainController : MonoBehaviour {
                 Plex_Obj.GetComponent<VideoManagerAPI>().Release_Decompression();
                 Plex_Obj.GetComponent<MeshFilter>().mesh.Clear();
                 Plex_Obj.SetActive(false);
-                DownloaderHelper.inst.LoadBundle(ModelIconList[ModelIndexID], callprogress, iconbar, callset, ModelIndexID, Music_Isplay);
+                DownloaderHelper.inst.LoadBundle(ModelIconList[ModelIndexID], callprogress, iconbar, callset, ModelIndexID, Music_IsMuted);
                 Top.TweenMoveY(Screen.height - ModelPlane.height - Top.height, 0.3f);
 
                 break;
@@ -1657,7 +1657,7 @@ public class MainController : MonoBehaviour {
                 Plex_Obj.GetComponent<VideoManagerAPI>().Release_Decompression();
                 Plex_Obj.GetComponent<MeshFilter>().mesh.Clear();
                 Top.TweenMoveY(Screen.height - ModelPlane.height - Top.height, 0.3f);
-                UnZipTool.inst.LoadPersonZip(model_select, callprogress, iconbar, callset, ModelIndexID, Music_Isplay, Plex_Obj);
+                UnZipTool.inst.LoadPersonZip(model_select, callprogress, iconbar, callset, ModelIndexID, Music_IsMuted, Plex_Obj);
                 break;
         }
 

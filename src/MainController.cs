@@ -26,7 +26,7 @@ public class MainController : MonoBehaviour {
     GComponent Guide2;
     GComponent NetWorkcom;
     public static GList Model_List;
-    public static GList Category_Lsit;
+    public static GList Category_List;
 
     GButton Model_btn;
     GButton Rec_btn;
@@ -183,7 +183,7 @@ public class MainController : MonoBehaviour {
         Camera_btn = meun.GetChild("Camera").asButton;
         SHOW_MODEL = meun.GetController("ShowModelList");
         showdouble = meun.GetController("showdouble");
-        Category_Lsit = CategoryPlane.GetChild("Categorylist").asList;
+        Category_List = CategoryPlane.GetChild("Categorylist").asList;
         Guide1 = meun.GetChild("Guide1").asCom;
         Guide2 = meun.GetChild("Guide2").asCom;
         // Guide positions are adjusted for 1080-wide screens whose height is not 1920, that is,
@@ -350,7 +350,7 @@ public class MainController : MonoBehaviour {
                 IsBlank = false;
             }
         });
-        Category_Lsit.onTouchBegin.Add(() => {
+        Category_List.onTouchBegin.Add(() => {
             if (Obj_Instance != null && Obj_Instance.GetComponent<Move>() != null)
             {
                 var isMove = Obj_Instance.GetComponent<Move>();
@@ -366,7 +366,7 @@ public class MainController : MonoBehaviour {
             }
            
         });
-        Category_Lsit.onTouchEnd.Add(() => {
+        Category_List.onTouchEnd.Add(() => {
             if (Obj_Instance != null && Obj_Instance.GetComponent<Move>() != null)
             {
                 var isMove = Obj_Instance.GetComponent<Move>();
@@ -1410,7 +1410,7 @@ public class MainController : MonoBehaviour {
     {
         GButton item = (GButton)context.data;
         GImage point = item.GetChild("point").asImage;
-        CategoryIndexID = Category_Lsit.selectedIndex;
+        CategoryIndexID = Category_List.selectedIndex;
         // The model selection is restored only when returning to the category the current model
         // came from. Any other category shows no selection.
         if (CategoryIndexID == ModelSelectCategory)
@@ -1483,10 +1483,10 @@ public class MainController : MonoBehaviour {
         {
            
            Debug.Log("类别id："+ listID + "类别name："+ CategoryIconList_Server[CategoryIndexID].name);
-            string caseheme = WriterReaderHelper.ReaderText(TempPath_Text + "/Modeltempdata" + listID + ".txt");
-            Debug.Log(TempPath_Text + ":::::" + caseheme);
+            string modeltempdata = WriterReaderHelper.ReaderText(TempPath_Text + "/Modeltempdata" + listID + ".txt");
+            Debug.Log(TempPath_Text + ":::::" + modeltempdata);
             Modelinfo modelinfo;
-            ModelData md = JsonUtility.FromJson<ModelData>(caseheme);
+            ModelData md = JsonUtility.FromJson<ModelData>(modeltempdata);
             // The cache file may hold either format: a wrapper with a success flag and a data
             // field, or an older bare Modelinfo. A false success flag is treated as the old
             // format.
@@ -1499,7 +1499,7 @@ public class MainController : MonoBehaviour {
             else
             {
                 Debug.Log("old");
-                modelinfo = JsonUtility.FromJson<Modelinfo>(caseheme);
+                modelinfo = JsonUtility.FromJson<Modelinfo>(modeltempdata);
                 modellocal = modelinfo.collections;
             }
             StartCoroutine(ModelRequest.Inst.GetRequestData((list,text)=> {
@@ -1517,11 +1517,11 @@ public class MainController : MonoBehaviour {
                 // cache file is overwritten with the new response below.
                 foreach (string id in UnloadModelList)
                 {
-                    foreach (Model loal in modellocal)
+                    foreach (Model oldmodel in modellocal)
                     {
-                        if (id == loal.id)
+                        if (id == oldmodel.id)
                         {
-                            string str = loal.path;
+                            string str = oldmodel.path;
                             string name1 = str.Substring(str.LastIndexOf("/") + 1);
                             if (File.Exists(filePathlocal+name1))
                             {
@@ -1787,10 +1787,10 @@ public class MainController : MonoBehaviour {
                     Lately_Model_Str = models[0];
                     Debug.Log("QQQ"+ models[0]);
                     WriterReaderHelper.WriterText(TempPath_Text + "/LaterUserModel.txt", models[1]);
-                    Category_Lsit.itemRenderer = RenderListCategoryIcon;
-                    Category_Lsit.numItems = CategoryIconList_Server.Count;
-                    Category_Lsit.onClickItem.Set(ClickitemCategory);
-                    GButton Btn = Category_Lsit.GetChildAt(1).asButton;
+                    Category_List.itemRenderer = RenderListCategoryIcon;
+                    Category_List.numItems = CategoryIconList_Server.Count;
+                    Category_List.onClickItem.Set(ClickitemCategory);
+                    GButton Btn = Category_List.GetChildAt(1).asButton;
                     Btn.FireClick(true);
                     Btn.onClick.Call();
                     IsSelectIn = true;
@@ -1881,12 +1881,12 @@ public class MainController : MonoBehaviour {
             {
                 Lately_Model = new List<Model>();
             }
-            Category_Lsit.itemRenderer = RenderListCategoryIcon;
-            Category_Lsit.numItems = CategoryIconList_Server.Count;
-            Category_Lsit.onClickItem.Set(ClickitemCategory);
+            Category_List.itemRenderer = RenderListCategoryIcon;
+            Category_List.numItems = CategoryIconList_Server.Count;
+            Category_List.onClickItem.Set(ClickitemCategory);
             // The click is fired by code so that the first category's models load without any user
             // input.
-            GButton Btn = Category_Lsit.GetChildAt(CategoryIndexID).asButton;
+            GButton Btn = Category_List.GetChildAt(CategoryIndexID).asButton;
             Btn.FireClick(true);
             Btn.onClick.Call();
         }, IsShowHuman));

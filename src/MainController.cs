@@ -114,8 +114,8 @@ public class MainController : MonoBehaviour {
     string modelId;
     List<string> UnloadModelList;
     List<VedioProperty> vediolist;
-    Vector3 v1;
-    Vector3 v2;
+    Vector3 One_Scale;
+    Vector3 Double_Scale;
 
     private void Awake()
     {
@@ -134,7 +134,6 @@ public class MainController : MonoBehaviour {
         WriterReaderHelper.DirectoryExist(filepathlocal_person);
         WriterReaderHelper.DirectoryExist(TempPath_Text + "/");
         Application.targetFrameRate = 60;
-        int jy= (int)(Screen.height * 100f / Screen.width);
         GRoot.inst.SetContentScaleFactor(Screen.width, Screen.height,UIContentScaler.ScreenMatchMode.MatchWidthOrHeight);
         UIPackage.AddPackage("UI/AR界面");
         // A separate layout is used for screens exactly 1440 pixels wide. All other widths get the
@@ -219,13 +218,12 @@ public class MainController : MonoBehaviour {
         Loading.visible = false;
         NetWorkcom.visible = false;
         FlashBack_btn.visible = false;
-        // The plane's scale is captured 2 s after start. v1 is the original scale and v2 is double
-        // it, used by the One and Double buttons. The Double button is shown only if the model
-        // panel is not open by then.
+        // The plane's scale is captured 2 s after start, for the One and Double buttons. The
+        // Double button is shown only if the model panel is not open by then.
         StartCoroutine(Delay.DelayToInvokeDo(() =>
         {
-            v1 = new Vector3(RealityPlane.transform.localScale.x, RealityPlane.transform.localScale.y, RealityPlane.transform.localScale.z);
-            v2 = new Vector3(RealityPlane.transform.localScale.x*2, RealityPlane.transform.localScale.y*2, RealityPlane.transform.localScale.z*2);
+            One_Scale = RealityPlane.transform.localScale;
+            Double_Scale = RealityPlane.transform.localScale * 2;
             if (!IsBlank)
             {
                 showdouble.selectedIndex = 1;
@@ -576,9 +574,8 @@ public class MainController : MonoBehaviour {
                                         if (File.Exists(vediopath)) {
                                             File.Delete(vediopath);
                                         }
-                                        float dqTime = cc.time;
                                         time = cc.time;
-                                        bar.TweenValue(dqTime, 0.3f);
+                                        bar.TweenValue(time, 0.3f);
                                     }
                                     else
                                     {
@@ -603,9 +600,8 @@ public class MainController : MonoBehaviour {
                                         if (File.Exists(vediopath)) {
                                             File.Delete(vediopath);
                                         }
-                                        float dqTime = cc.time;
                                         time = cc.time;
-                                        bar.TweenValue(dqTime, 0.3f);
+                                        bar.TweenValue(time, 0.3f);
                                     }
                                     else
                                     {
@@ -630,9 +626,8 @@ public class MainController : MonoBehaviour {
                                         if (File.Exists(vediopath)) {
                                             File.Delete(vediopath);
                                         }
-                                        float dqTime = cc.time;
                                         time = cc.time;
-                                        bar.TweenValue(dqTime, 0.3f);
+                                        bar.TweenValue(time, 0.3f);
                                     }
                                     else
                                     {
@@ -763,7 +758,7 @@ public class MainController : MonoBehaviour {
                                 }
                             }
                             Transform child2 = Obj_Instance.transform.GetChild(0).GetChild(1);
-                            if (Obj_Instance.transform.GetChild(0).GetChild(1).name == "Animator" && child2.childCount > 0)
+                            if (child2.name == "Animator" && child2.childCount > 0)
                             {
                                 Transform[] Effect_Comps = child2.GetComponentsInChildren<Transform>();
                                 foreach (Transform children in Effect_Comps)
@@ -933,9 +928,8 @@ public class MainController : MonoBehaviour {
                                 {
                                     File.Delete(vediopath);
                                 }
-                                float dqTime = cc.time;
                                 time = cc.time;
-                                bar.TweenValue(dqTime, 0.3f);
+                                bar.TweenValue(time, 0.3f);
                             }
                             else
                             {
@@ -963,9 +957,8 @@ public class MainController : MonoBehaviour {
                                 if (File.Exists(vediopath)) {
                                     File.Delete(vediopath);
                                 }
-                                float dqTime = cc.time;
                                 time = cc.time;
-                                bar.TweenValue(dqTime, 0.3f);
+                                bar.TweenValue(time, 0.3f);
                             }
                             else
                             {
@@ -993,9 +986,8 @@ public class MainController : MonoBehaviour {
                                 {
                                     File.Delete(vediopath);
                                 }
-                                float dqTime = cc.time;
                                 time = cc.time;
-                                bar.TweenValue(dqTime, 0.3f);
+                                bar.TweenValue(time, 0.3f);
                             }
                             else
                             {
@@ -1041,8 +1033,8 @@ public class MainController : MonoBehaviour {
             AndroidJavaObject javaobj = jc.GetStatic<AndroidJavaObject>("currentActivity");
             javaobj.Call("showDropConfirmDialog");
         });
-        Double_btn.onClick.Set(() => { RealityPlane.transform.localScale = new Vector3(v2.x, v2.y, v2.z); });
-        One_btn.onClick.Set(() => { RealityPlane.transform.localScale = new Vector3(v1.x, v1.y, v1.z); });
+        Double_btn.onClick.Set(() => { RealityPlane.transform.localScale = Double_Scale; });
+        One_btn.onClick.Set(() => { RealityPlane.transform.localScale = One_Scale; });
         Uploading_btn.onClick.Set(() => {
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject javaobj = jc.GetStatic<AndroidJavaObject>("currentActivity");
@@ -1172,9 +1164,8 @@ public class MainController : MonoBehaviour {
                                     File.Delete(vediopath);
                                 }
                                 
-                                float dqTime = cc.time;
                                 time = cc.time;
-                                bar.TweenValue(dqTime, 0.3f);
+                                bar.TweenValue(time, 0.3f);
                             }
                             else
                             {
@@ -1202,9 +1193,8 @@ public class MainController : MonoBehaviour {
                                 if (File.Exists(vediopath)) {
                                     File.Delete(vediopath);
                                 }
-                                float dqTime = cc.time;
                                 time = cc.time;
-                                bar.TweenValue(dqTime, 0.3f);
+                                bar.TweenValue(time, 0.3f);
                             }
                             else
                             {
@@ -1232,9 +1222,8 @@ public class MainController : MonoBehaviour {
                                 {
                                     File.Delete(vediopath);
                                 }
-                                float dqTime = cc.time;
                                 time = cc.time;
-                                bar.TweenValue(dqTime, 0.3f);
+                                bar.TweenValue(time, 0.3f);
                             }
                             else
                             {
@@ -1301,10 +1290,8 @@ public class MainController : MonoBehaviour {
             {
                 if (!CountTimeTips.playing)
                 {
-                    {
-                        loader_counttime.icon = "ui://neyb65a3ecqr5q";
-                        CountTimeTips.Play();
-                    }
+                    loader_counttime.icon = "ui://neyb65a3ecqr5q";
+                    CountTimeTips.Play();
                }
             }
             else  {
@@ -1907,9 +1894,8 @@ public class MainController : MonoBehaviour {
             vp.com.Dispose();
             vediolist.RemoveAt(vediolist.Count - 1);
             VedioProperty vp2 = vediolist[(vediolist.Count - 1)];
-            float dqTime = vp2.time;
             time = vp2.time;
-            bar.TweenValue(dqTime, 0.3f);
+            bar.TweenValue(time, 0.3f);
             if (time <= 4f)
             {
 
@@ -1977,7 +1963,7 @@ public class MainController : MonoBehaviour {
             QuikeRecord_btn.visible = false;
             Rec_btn.touchable = true;
             IsStartTimer = false;
-            MainController.status = MainController.StatusEffect.Rec_Start;
+            status = StatusEffect.Rec_Start;
             bar.TweenValue(0, 0.25f);
             BackLuan.visible = true;
             time = 0f;

@@ -524,9 +524,9 @@ public class MainController : MonoBehaviour {
                                     Lately_Model.RemoveAt(0);
                                 }
                                 Lately_Model.Add(model_select);
-                                string[] gg = WriterReaderHelper.ModelandModelIDtoJson(Lately_Model);
-                                Lately_Model_Str = gg[0];
-                                WriterReaderHelper.WriterText(TempPath_Text + "/LaterUserModel.txt", gg[1]);
+                                string[] models = WriterReaderHelper.ModelandModelIDtoJson(Lately_Model);
+                                Lately_Model_Str = models[0];
+                                WriterReaderHelper.WriterText(TempPath_Text + "/LaterUserModel.txt", models[1]);
                             }
 
                              
@@ -570,11 +570,11 @@ public class MainController : MonoBehaviour {
                                     vediopro.com.Dispose();
                                     if (vediolist.Count > 0)
                                     {
-                                        VedioProperty cc = vediolist[vediolist.Count - 1];
+                                        VedioProperty last = vediolist[vediolist.Count - 1];
                                         if (File.Exists(vediopath)) {
                                             File.Delete(vediopath);
                                         }
-                                        time = cc.time;
+                                        time = last.time;
                                         bar.TweenValue(time, 0.3f);
                                     }
                                     else
@@ -596,11 +596,11 @@ public class MainController : MonoBehaviour {
                                     vediopro.com.Dispose();
                                     if (vediolist.Count > 0)
                                     {
-                                        VedioProperty cc = vediolist[vediolist.Count - 1];
+                                        VedioProperty last = vediolist[vediolist.Count - 1];
                                         if (File.Exists(vediopath)) {
                                             File.Delete(vediopath);
                                         }
-                                        time = cc.time;
+                                        time = last.time;
                                         bar.TweenValue(time, 0.3f);
                                     }
                                     else
@@ -622,11 +622,11 @@ public class MainController : MonoBehaviour {
                                     vediopro.com.Dispose();
                                     if (vediolist.Count > 0)
                                     {
-                                        VedioProperty cc = vediolist[vediolist.Count - 1];
+                                        VedioProperty last = vediolist[vediolist.Count - 1];
                                         if (File.Exists(vediopath)) {
                                             File.Delete(vediopath);
                                         }
-                                        time = cc.time;
+                                        time = last.time;
                                         bar.TweenValue(time, 0.3f);
                                     }
                                     else
@@ -923,12 +923,12 @@ public class MainController : MonoBehaviour {
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
-                               VedioProperty cc = vediolist[vediolist.Count - 1];
+                               VedioProperty last = vediolist[vediolist.Count - 1];
                                 if (File.Exists(vediopath))
                                 {
                                     File.Delete(vediopath);
                                 }
-                                time = cc.time;
+                                time = last.time;
                                 bar.TweenValue(time, 0.3f);
                             }
                             else
@@ -953,11 +953,11 @@ public class MainController : MonoBehaviour {
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
-                                VedioProperty cc = vediolist[vediolist.Count - 1];
+                                VedioProperty last = vediolist[vediolist.Count - 1];
                                 if (File.Exists(vediopath)) {
                                     File.Delete(vediopath);
                                 }
-                                time = cc.time;
+                                time = last.time;
                                 bar.TweenValue(time, 0.3f);
                             }
                             else
@@ -981,12 +981,12 @@ public class MainController : MonoBehaviour {
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
-                                VedioProperty cc = vediolist[vediolist.Count - 1];
+                                VedioProperty last = vediolist[vediolist.Count - 1];
                                 if (File.Exists(vediopath))
                                 {
                                     File.Delete(vediopath);
                                 }
-                                time = cc.time;
+                                time = last.time;
                                 bar.TweenValue(time, 0.3f);
                             }
                             else
@@ -1159,12 +1159,12 @@ public class MainController : MonoBehaviour {
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
-                                VedioProperty cc = vediolist[vediolist.Count - 1];
+                                VedioProperty last = vediolist[vediolist.Count - 1];
                                 if (File.Exists(vediopath)) {
                                     File.Delete(vediopath);
                                 }
                                 
-                                time = cc.time;
+                                time = last.time;
                                 bar.TweenValue(time, 0.3f);
                             }
                             else
@@ -1189,11 +1189,11 @@ public class MainController : MonoBehaviour {
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
-                                VedioProperty cc = vediolist[vediolist.Count - 1];
+                                VedioProperty last = vediolist[vediolist.Count - 1];
                                 if (File.Exists(vediopath)) {
                                     File.Delete(vediopath);
                                 }
-                                time = cc.time;
+                                time = last.time;
                                 bar.TweenValue(time, 0.3f);
                             }
                             else
@@ -1217,12 +1217,12 @@ public class MainController : MonoBehaviour {
                             vediopro.com.Dispose();
                             if (vediolist.Count > 0)
                             {
-                                VedioProperty cc = vediolist[vediolist.Count - 1];
+                                VedioProperty last = vediolist[vediolist.Count - 1];
                                 if (File.Exists(vediopath))
                                 {
                                     File.Delete(vediopath);
                                 }
-                                time = cc.time;
+                                time = last.time;
                                 bar.TweenValue(time, 0.3f);
                             }
                             else
